@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members. Ball behavior lives in BallAttachmentController.
+/// </summary>
+public class BallController : MonoBehaviour {
+}
