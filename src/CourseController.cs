@@ -115,6 +115,7 @@ public class CourseController : MonoBehaviour {
 
         public void loadInterstitial()
         {
+            AdmobAd.Instance().LoadInterstitialAd(true);
         }
 
         private void addEvents()
