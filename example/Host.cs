@@ -76,19 +76,23 @@ public static class Host {
 	}
 
 	/// <summary>
-	/// Prints what the screen shows.
+	/// Prints what the screen shows: panels, labels, buttons, the power bar, the level list, cameras,
+	/// the ball, animations and walls.
 	/// </summary>
 	static void Look() {
-		Console.WriteLine("scene " + Application.loadedLevel + (Time.timeScale == 0 ? ", time stopped" : ""));
+		Console.WriteLine("scene " + Application.loadedLevel + (Time.timeScale == 0 ? ", time stopped" : "") + (AudioListener.volume == 0 ? ", sound off" : ""));
 		foreach(GameObject g in Engine.Objects.Where(g => g.activeInHierarchy)) {
 			Renderer renderer = g.GetComponent<Renderer>();
 			string shown = g.name.EndsWith("Panel") ? "panel" : "";
 			shown += g.GetComponent<UILabel>() != null ? "label: " + g.GetComponent<UILabel>().text.Replace("\n", " ") : "";
+			shown += g.GetComponent<UIButton>() != null ? "button showing " + g.GetComponent<UIButton>().normalSprite : "";
 			shown += g.GetComponent<UISlider>() != null ? "slider at " + g.GetComponent<UISlider>().value : "";
 			shown += g.GetComponent<UICenterOnChild>()?.centeredObject != null ? "centred on " + g.GetComponent<UICenterOnChild>().centeredObject.name : "";
 			shown += g.GetComponent<Camera>() != null ? "camera turned " + g.transform.rotation.eulerAngles : "";
 			shown += g.GetComponent<BallController>() != null ? "ball at " + g.transform.position : "";
-			shown += renderer != null && !renderer.enabled ? "hidden" : "";
+			shown += g.GetComponent<Animation>() != null ? "playing " + string.Join(", ", g.GetComponent<Animation>().States.Select(a => a.name + " at speed " + a.speed)) : "";
+			shown += renderer != null ? "wall at " + g.transform.position : "";
+			shown += renderer != null && !renderer.enabled ? " hidden" : "";
 			shown += renderer != null && renderer.material.color.a < 1 ? " see-through" : "";
 			if(shown != "") {
 				Console.WriteLine(g.name + " " + shown.Trim());
@@ -142,6 +146,7 @@ public static class Host {
 		menu._LevelSelectionPanel.SetActive(false);
 		menu._LoadingPanel.SetActive(false);
 		menu._SoundButton = Make<UIButton>("SoundButton", menu._MainPanel);
+		menu._SoundButton.normalSprite = "SoundOnButton";
 		menu._LevelsPanel = Make<UICenterOnChild>("Levels", menu._LevelSelectionPanel);
 		menu._LevelBestLabels = new UILabel[20];
 		for(int i = 0; i < 20; i++) {
@@ -186,12 +191,15 @@ public static class Host {
 		course._HoleLabel = Make<UILabel>("HoleLabel", course._GamePanel);
 		course._MenuLabel = Make<UILabel>("MenuLabel", course._MenuPanel);
 		course._endGameLabel = Make<UILabel>("EndGameLabel", course._endGamePanel);
-		course._TutorialObject0 = Make("Tutorial1", course._GamePanel);
-		course._TutorialObject1 = Make("Tutorial2", course._GamePanel);
-		course._TutorialObject2 = Make("Tutorial3", course._GamePanel);
-		course._TutorialObject0.SetActive(false);
-		course._TutorialObject1.SetActive(false);
-		course._TutorialObject2.SetActive(false);
+		GameObject[] tutorial = new GameObject[3];
+		for(int i = 0; i < 3; i++) {
+			tutorial[i] = Make<UILabel>("Tutorial" + (i + 1), course._GamePanel).gameObject;
+			tutorial[i].GetComponent<UILabel>().text = "Tutorial step " + (i + 1);
+			tutorial[i].SetActive(false);
+		}
+		course._TutorialObject0 = tutorial[0];
+		course._TutorialObject1 = tutorial[1];
+		course._TutorialObject2 = tutorial[2];
 
 		course._Holes = new HoleController[5];
 		for(int i = 0; i < 5; i++) {

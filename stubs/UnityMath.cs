@@ -39,7 +39,6 @@ namespace UnityEngine {
 		}
 
 		public static float Distance(Vector3 a, Vector3 b) => N.Vector3.Distance(a, b);
-		public static float Dot(Vector3 a, Vector3 b) => N.Vector3.Dot(a, b);
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => N.Vector3.Lerp(a, b, Math.Clamp(t, 0, 1));
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) => (N.Vector3)a + (N.Vector3)b;

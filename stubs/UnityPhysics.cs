@@ -90,7 +90,6 @@ namespace UnityEngine {
 	}
 
 	public class Collision {
-		public Collider collider;
 	}
 
 	public struct RaycastHit {
@@ -139,8 +138,8 @@ namespace UnityEngine {
 							}
 						}
 						if(entered) {
-							other.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = sphere }, SendMessageOptions.DontRequireReceiver);
-							sphere.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = other }, SendMessageOptions.DontRequireReceiver);
+							other.gameObject.SendMessage("OnCollisionEnter", new Collision(), SendMessageOptions.DontRequireReceiver);
+							sphere.gameObject.SendMessage("OnCollisionEnter", new Collision(), SendMessageOptions.DontRequireReceiver);
 						}
 					}
 				}
