@@ -36,9 +36,10 @@ public static class Host {
 	public static void Do(string line) {
 		string[] words = line.Trim().Split(' ', 2);
 		string arg = words.Length > 1 ? words[1] : "";
+		bool isNumber = float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float number);
 		switch(words[0]) {
-			case "wait":
-				Engine.Run(float.Parse(arg, CultureInfo.InvariantCulture));
+			case "wait" when isNumber:
+				Engine.Run(number);
 				break;
 			case "click":
 				Controller.SendMessage(arg);
@@ -47,8 +48,8 @@ public static class Host {
 				Input.Down.Add(arg);
 				Engine.Frame();
 				break;
-			case "drag":
-				Controller.SendMessage("OnDrag", new DragGesture { DeltaMove = new Vector2(float.Parse(arg, CultureInfo.InvariantCulture), 0) });
+			case "drag" when isNumber:
+				Controller.SendMessage("OnDrag", new DragGesture { DeltaMove = new Vector2(number, 0) });
 				break;
 			case "center":
 				GameObject level = Engine.Objects.Find(g => g.name == arg && g.transform.parent?.GetComponent<UICenterOnChild>() != null);

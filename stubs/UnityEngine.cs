@@ -105,7 +105,7 @@ namespace UnityEngine {
 			if(m == null) {
 				return false;
 			}
-			m.Invoke(c, m.GetParameters().Length == 0 ? null : args);
+			m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, m.GetParameters().Length == 0 ? null : args, null);
 			return true;
 		}
 	}

@@ -332,11 +332,7 @@ public class Jobs : Play {
 	public void P2_MovingWallGoesToItsEndAndBackAgain() {
 		Open(1, 2);
 		MovingWallController wall = Engine.Objects.Single(g => g.name == "MovingWall").GetComponent<MovingWallController>();
-		List<float> xs = new List<float>();
-		Until(() => {
-			xs.Add(wall.transform.localPosition.x);
-			return xs.Count > 150;
-		});
+		List<float> xs = Sample(() => wall.transform.localPosition.x, 150);
 		Assert.True(xs.Min() < wall._EndPosition.x + 3 && xs.Max() > wall._StartPosition.x - 3);
 		int turns = Enumerable.Range(2, xs.Count - 2).Count(i => (xs[i] - xs[i - 1]) * (xs[i - 1] - xs[i - 2]) < 0);
 		Assert.True(turns >= 3);
@@ -360,11 +356,7 @@ public class Jobs : Play {
 		Do("drag 100", "wait 0.1");
 		Transform arrow = Course._Arrow.transform;
 		Near(Rig.forward, arrow.forward);
-		List<float> ys = new List<float>();
-		Until(() => {
-			ys.Add(arrow.position.y);
-			return ys.Count > 110;
-		});
+		List<float> ys = Sample(() => arrow.position.y, 110);
 		Assert.InRange(ys.Max() - ys.Min(), 4.5f, 5.5f);
 		Assert.Contains(ys.Skip(1).Zip(ys, (y, before) => y > before), up => up);
 		Assert.Contains(ys.Skip(1).Zip(ys, (y, before) => y > before), up => !up);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -59,6 +60,18 @@ public abstract class Play {
 			}
 			Assert.True(done(), "timed out");
 		});
+	}
+
+	/// <summary>
+	/// Runs frames and returns the value seen before each.
+	/// </summary>
+	protected static List<float> Sample(Func<float> value, int frames) {
+		List<float> values = new List<float>();
+		Until(() => {
+			values.Add(value());
+			return values.Count > frames;
+		});
+		return values;
 	}
 
 	/// <summary>

@@ -27,11 +27,7 @@ public class Rules : Play {
 	public void PowerMeterTurnsAt1And100() {
 		Open(1, 1);
 		Aim();
-		List<float> powers = new List<float>();
-		Until(() => {
-			powers.Add(Course._PowerValue);
-			return powers.Count > 250;
-		});
+		List<float> powers = Sample(() => Course._PowerValue, 250);
 		Assert.Equal(100, powers.Max());
 		Assert.Equal(1, powers.Min());
 		Assert.True(powers.Last() > 1 && powers.Last() < powers.Max());
