@@ -115,9 +115,10 @@ namespace UnityEngine {
 				body.velocity = body.velocity * Math.Max(0, 1 - body.drag * Time.deltaTime);
 				SphereCollider sphere = body.GetComponent<SphereCollider>();
 				int steps = 1 + (int)(MathF.Sqrt(body.velocity.sqrMagnitude) * Time.deltaTime / 0.1f);
+				List<Collider> others = Active<Collider>().Where(c => sphere != null && c != sphere).ToList();
 				for(int i = 0; i < steps && body.gameObject.activeInHierarchy; i++) {
 					body.transform.position += body.velocity * (Time.deltaTime / steps);
-					foreach(Collider other in Active<Collider>().Where(c => sphere != null && c != sphere)) {
+					foreach(Collider other in others) {
 						N.Vector3 away = (N.Vector3)sphere.WorldCenter - (N.Vector3)other.Nearest(sphere.WorldCenter);
 						if(away.Length() >= sphere.radius) {
 							Touching.Remove((sphere, other));
