@@ -26,9 +26,8 @@ public class MovingWallController : MonoBehaviour {
 			// reaches it, so the turn relies on the threshold below.
 			_Transform.localPosition = Vector3.Lerp(_Transform.localPosition, _EndPosition, _Speed);
 
-			// The threshold is 10% of the wall's own distance from the origin, so a wall near the
-			// local origin may never turn around.
-			if((_Transform.localPosition - _EndPosition).sqrMagnitude <= (_Transform.localPosition * 0.1f).sqrMagnitude) {
+			// The wall turns once it is within 10% of its path's length from the target.
+			if((_Transform.localPosition - _EndPosition).sqrMagnitude <= ((_EndPosition - _StartPosition) * 0.1f).sqrMagnitude) {
 
 				_Direction = !_Direction;
 			}
@@ -38,7 +37,7 @@ public class MovingWallController : MonoBehaviour {
 
 			_Transform.localPosition = Vector3.Lerp(_Transform.localPosition, _StartPosition, _Speed);
 
-			if((_Transform.localPosition - _StartPosition).sqrMagnitude <= (_Transform.localPosition * 0.1f).sqrMagnitude) {
+			if((_Transform.localPosition - _StartPosition).sqrMagnitude <= ((_EndPosition - _StartPosition) * 0.1f).sqrMagnitude) {
 
 				_Direction = !_Direction;
 			}

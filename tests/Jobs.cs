@@ -328,10 +328,13 @@ public class Jobs : Play {
 		Near(exit.forward * 10, BallAttachmentController.Instance._BallRigidBody.velocity);
 	}
 
-	[Fact]
-	public void P2_MovingWallGoesToItsEndAndBackAgain() {
+	[Theory]
+	[InlineData(-6, 1, 25)]
+	[InlineData(0, 0, 0)]
+	public void P2_MovingWallGoesToItsEndAndBackAgain(float x, float y, float z) {
 		Open(1, 2);
 		MovingWallController wall = Engine.Objects.Single(g => g.name == "MovingWall").GetComponent<MovingWallController>();
+		wall._EndPosition = new Vector3(x, y, z);
 		List<float> xs = Sample(() => wall.transform.localPosition.x, 150);
 		Assert.True(xs.Min() < wall._EndPosition.x + 3 && xs.Max() > wall._StartPosition.x - 3);
 		int turns = Enumerable.Range(2, xs.Count - 2).Count(i => (xs[i] - xs[i - 1]) * (xs[i - 1] - xs[i - 2]) < 0);
