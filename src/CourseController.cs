@@ -498,7 +498,7 @@ public class CourseController : MonoBehaviour {
             _loadingPanel.SetActive(true);
 
             // Scenes 1 to 3 go on to the next course and scene 4 returns to the menu; CourseOver
-            // still runs afterwards.
+            // still runs afterwards, and time runs again for the scene that loads.
             if (Application.loadedLevel < 4)
             {
 
@@ -515,6 +515,7 @@ public class CourseController : MonoBehaviour {
             }
 
             CourseOver();
+            Time.timeScale = 1;
         }
 
     }

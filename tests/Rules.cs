@@ -78,6 +78,7 @@ public class Rules : Play {
 		HoleInOne();
 		Do("click continueGame", "wait 0.1");
 		Assert.Equal(next, Application.loadedLevel);
+		Assert.Equal(1, Time.timeScale);
 		if(next > 0) {
 			Assert.Equal(0, Course._HoleIndex);
 			Assert.Equal((next - 1) * 5 + 1, PlayerPrefs.GetInt("levelNR"));
