@@ -128,6 +128,15 @@ public class CourseController : MonoBehaviour {
 
         }
 
+        void OnDestroy()
+        {
+            AdmobAdAgent.OnAdShown -= adShown;
+            AdmobAdAgent.OnPresentScreenInterstitial -= adShown;
+            AdmobAdAgent.OnDismissScreenInterstitial -= dismissAd;
+            AdmobAdAgent.OnFailedToReceiveAdInterstitial -= adFailed;
+            AdmobAdAgent.OnReceiveAdInterstitial -= adLoaded;
+        }
+
         void adLoaded()
         {
             Debug.Log("Ad loaded");

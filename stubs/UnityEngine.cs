@@ -63,6 +63,9 @@ namespace UnityEngine {
 
 		static void Load(int level) {
 			Pending = -1;
+			foreach(MonoBehaviour b in Behaviours().Where(b => b.Awoken)) {
+				Send(b, "OnDestroy", null);
+			}
 			Objects.Clear();
 			Routines.Clear();
 			Physics.Touching.Clear();

@@ -280,6 +280,9 @@ public class Jobs : Play {
 		AdmobAd.Instance().Loaded = false;
 		Assert.Contains("AdMob: interstitial loaded", Do("click loadInterstitial"));
 		Assert.True(AdmobAd.Instance().Loaded);
+		Open(2);
+		string shown = Printed(() => AdmobAd.Instance().ShowInterstitialAd());
+		Assert.Equal(1, shown.Split('\n').Count(l => l == "Ad dismissed"));
 	}
 
 	[Fact]
